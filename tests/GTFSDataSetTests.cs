@@ -5,7 +5,7 @@ using System.Linq;
 using welmeza;
 using Xunit;
 
-// Each test changes the working directory, so none runs beside another.
+// Tests that load a feed change the working directory, so none runs beside another.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public class GTFSDataSetTests
