@@ -1,5 +1,17 @@
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
+
+// Splits a GTFS line at the commas outside quotes and takes the quotes off quoted fields.
+static class CsvLine
+{
+	public static string[] Split(string line)
+	{
+		if (line.IndexOf('"') < 0)
+			return line.Split(',');
+		return Array.ConvertAll(Regex.Split(line, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)"), f => Regex.Replace(f, "^\"|\"$", "").Replace("\"\"", "\""));
+	}
+}
 
 // GTFS data point structures
 struct Stop
@@ -11,11 +23,11 @@ struct Stop
 
 	public Stop(string gtfsLine)
 	{
-		string[] ss = gtfsLine.Split(',');
+		string[] ss = CsvLine.Split(gtfsLine);
 		ID = ss[0];
 		Name = ss[2];
-		Latitude = Convert.ToDouble(ss[4]);
-		Longitude = Convert.ToDouble(ss[5]);
+		Latitude = Convert.ToDouble(ss[4], System.Globalization.CultureInfo.InvariantCulture);
+		Longitude = Convert.ToDouble(ss[5], System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	public override string ToString()
@@ -30,19 +42,21 @@ struct StopTime
 	public DateTime DepartureTime;
 	public string StopID;
 	public int StopSequence;
+	public int DaysAfterServiceDay;
 
 	public StopTime(string gtfsLine)
 	{
-		string[] ss = gtfsLine.Split(',');
+		string[] ss = CsvLine.Split(gtfsLine);
 		TripID = ss[0];
 		StopSequence = Convert.ToInt32(ss[4]);
-		// The time is midnight today plus the hours, minutes and seconds, so a value past 24 hours
-		// such as 25:10:00 lands at 01:10 tomorrow.
-		DepartureTime = DateTime.Today;
+		// The time is midnight yesterday plus the hours, minutes and seconds, so a value past 24 hours
+		// such as 25:10:00, of yesterday's service, lands at 01:10 today.
+		DepartureTime = DateTime.Today.AddDays(-1);
 		string[] s = ss[2].Split(':');
 		DepartureTime = DepartureTime.AddHours(Convert.ToInt32(s[0]));
 		DepartureTime = DepartureTime.AddMinutes(Convert.ToInt32(s[1]));
 		DepartureTime = DepartureTime.AddSeconds(Convert.ToInt32(s[2]));
+		DaysAfterServiceDay = Convert.ToInt32(s[0]) / 24;
 		// Rolls the time forward by whole days until it is not in the past, so parsed at 14:00,
 		// 09:30:00 becomes 09:30 tomorrow. The result depends on the clock when the line is read.
 		while (DateTime.Now.CompareTo(DepartureTime) > 0)
@@ -63,7 +77,7 @@ struct Trip
 
 	public Trip(string gtfsLine)
 	{
-		string[] ss = gtfsLine.Split(',');
+		string[] ss = CsvLine.Split(gtfsLine);
 		ID = ss[2];
 		Headsign = ss[3];
 		Direction = Convert.ToInt32(ss[4]);
@@ -79,7 +93,7 @@ struct CalendarDate
 
 	public CalendarDate(string gtfsLine)
 	{
-		string[] ss = gtfsLine.Split(',');
+		string[] ss = CsvLine.Split(gtfsLine);
 		ServiceID = ss[0];
 		ServiceDay = DateTime.ParseExact(ss[1], "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
 	}
@@ -95,7 +109,7 @@ struct Route
 
 	public Route(string gtfsLine)
 	{
-		string[] ss = gtfsLine.Split(',');
+		string[] ss = CsvLine.Split(gtfsLine);
 		ID = ss[0];
 		Number = Convert.ToInt32(ss[2]);
 		Name = ss[3];
@@ -207,6 +221,8 @@ namespace welmeza
 		public List<Departure> GetDepartures(Stop stop, DateTime start, DateTime end)
 		{
 			List<Departure> list = new List<Departure>();
+			// Times that have passed since the load roll forward too.
+			stop_time_list = stop_time_list.ConvertAll(s => { while (DateTime.Now.CompareTo(s.DepartureTime) > 0) s.DepartureTime = s.DepartureTime.AddDays(1); return s; });
 			// The window includes both start and end.
 			List<StopTime> stop_times = stop_time_list.FindAll(
 				s => s.StopID.Equals(stop.ID) &&
@@ -217,9 +233,9 @@ namespace welmeza
 			foreach (StopTime st in stop_times)
 			{
 				Trip corresponding_trip = GetTrip(st);
-				// A departure counts only if calendar_dates lists its trip's service on the date
-				// the departure falls on after rolling forward.
-				if(calendar_date_list.FindIndex(cd => cd.ServiceID.Equals(corresponding_trip.ServiceID) && cd.ServiceDay.Date.Equals(st.DepartureTime.Date)) != -1)
+				// A departure counts only if calendar_dates lists its trip's service on its service day,
+				// a day before the date it falls on for each 24 hours of its time.
+				if(calendar_date_list.FindIndex(cd => cd.ServiceID.Equals(corresponding_trip.ServiceID) && cd.ServiceDay.Date.Equals(st.DepartureTime.Date.AddDays(-st.DaysAfterServiceDay))) != -1)
 					list.Add(new Departure(corresponding_trip, st.DepartureTime, route_list));
 			}
 
