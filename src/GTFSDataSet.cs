@@ -116,15 +116,15 @@ struct Route
 
 		// Columns 7 and 8 hold hex RGB. FF8000 gives r 255, g 128, b 0, and the colour is fully
 		// opaque.
-		int bit = Convert.ToInt32(ss[7], 16), r, g, b;
-		r = (bit >> 16) & 0xFF;
-		g = (bit >> 8) & 0xFF;
-		b = bit & 0xFF;
+		int rgb = Convert.ToInt32(ss[7], 16), r, g, b;
+		r = (rgb >> 16) & 0xFF;
+		g = (rgb >> 8) & 0xFF;
+		b = rgb & 0xFF;
 		Color = System.Drawing.Color.FromArgb(r, g, b);
-		bit = Convert.ToInt32(ss[8], 16);
-		r = (bit >> 16) & 0xFF;
-		g = (bit >> 8) & 0xFF;
-		b = bit & 0xFF;
+		rgb = Convert.ToInt32(ss[8], 16);
+		r = (rgb >> 16) & 0xFF;
+		g = (rgb >> 8) & 0xFF;
+		b = rgb & 0xFF;
 		TextColor = System.Drawing.Color.FromArgb(r, g, b);
 	}
 }
